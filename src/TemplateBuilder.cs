@@ -72,7 +72,7 @@ public class TemplateBuilder
         // Top-level files only. Every ".html" in a name is removed, not just the extension.
         return Directory.GetFiles(folderPath)
             .Select(x => x.Replace(folderPath, "").Replace(".html", ""))
-            .Select(x => x.StartsWith('\\') ? x.Substring(1) : x)
+            .Select(x => x.StartsWith(Path.DirectorySeparatorChar) ? x.Substring(1) : x)
             .ToList();
     }
 
