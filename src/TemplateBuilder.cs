@@ -64,7 +64,7 @@ public class TemplateBuilder
     
     public IList<string> GetTemplates(string folder)
     {
-        var folderPath = folder.IsBlank() ? templatesPath : Path.Combine(templatesPath, folder!);
+        var folderPath = folder.IsBlank() ? templatesPath : Path.Combine(templatesPath, folder);
         
         if (!Directory.Exists(folderPath))
             return new List<string>();
@@ -86,8 +86,6 @@ public class TemplateBuilder
         if (currentUrl.IsBlank())
             return "";
 
-        var currentUri = new Uri(currentUrl!);
-
-        return currentUri.GetLeftPart(UriPartial.Authority);
+        return new Uri(currentUrl!).GetLeftPart(UriPartial.Authority);
     }
 }
